@@ -1,0 +1,7 @@
+namespace VALRELIO.Workflow.Orgs
+{
+    public enum OrgObjectKind
+    {
+        None, Dept, Pos, PosGroup, Person, Role, RoleGroup
+    }
+}
