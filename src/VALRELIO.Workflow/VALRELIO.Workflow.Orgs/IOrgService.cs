@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using VALRELIO.StaffCenter.BizEngine.Objects;
 
 namespace VALRELIO.Workflow.Orgs
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using VALRELIO.Workflow.Common;
 using VALRELIO.Runtime.Common;
 using VALRELIO.Runtime.Common.Context;
+using VALRELIO.Org.Entities;
 
 namespace VALRELIO.Workflow.Orgs
 {
@@ -142,7 +143,7 @@ namespace VALRELIO.Workflow.Orgs
             if (!VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext.Contains("OrgContext") ||
                 VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext["OrgContext"] == null)
             {
-                List<OrgObject> list = service.GetPersonByID(VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext.UserID, false);
+                List<OrgObject> list = service.GetPersonByID(VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext.UserID, true);
                 return list;
             }
             else
@@ -199,6 +200,24 @@ namespace VALRELIO.Workflow.Orgs
         public static string GetUserName()
         {
             return DataContextManager.SessionContext.UserName;
+        }
+
+        /// <summary>
+        /// 获取当前用户登录的组织单元（部门或岗位），主岗位在前
+        /// </summary>
+        /// <returns></returns>
+        public static OrgUnit[] GetCurrentUserBelonesDept()
+        {
+            return (OrgUnit[])DataContextManager.SessionContext["OrgContext"];
+        }
+
+        /// <summary>
+        /// 获取当前用户的主岗位
+        /// </summary>
+        /// <returns></returns>
+        public static OrgUnit[] GetCurrentUserPrimaryDept()
+        {
+            return new OrgUnit[] { GetCurrentUserBelonesDept()[0] };
         }
 
         public static string GetMail(string id)

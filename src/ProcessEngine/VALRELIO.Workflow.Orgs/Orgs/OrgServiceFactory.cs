@@ -2,9 +2,6 @@ using VALRELIO.Org.Entities;
 using VALRELIO.Org.Services;
 using VALRELIO.Runtime.Biz.Service;
 using VALRELIO.Runtime.Common;
-using VALRELIO.Runtime.Common.Worker;
-using VALRELIO.Runtime.DataObject.Provider;
-using VALRELIO.Runtime.Biz.Data;
 using VALRELIO.Workflow.Common;
 using VALRELIO.Workflow.Orgs.Valrelio;
 

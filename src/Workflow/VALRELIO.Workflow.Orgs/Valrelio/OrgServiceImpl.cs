@@ -4,20 +4,12 @@ using VALRELIO.Workflow.Orgs;
 using VALRELIO.Org.Entities;
 using VALRELIO.Runtime.Biz.Service;
 using VALRELIO.Org.Services;
-using VALRELIO.Runtime.Biz.Query;
-using VALRELIO.Runtime.DataObject.Enums;
-using VALRELIO.Runtime.Collection;
-using VALRELIO.Runtime.DataObject.Entity;
-using VALRELIO.Workflow.Orgs.KindServices;
 using VALRELIO.Workflow.Common;
-using VALRELIO.Runtime.PF;
-using VALRELIO.Runtime.Common.Log;
 using VALRELIO.Auth.Biz.Fn;
 using VALRELIO.Auth.Biz.Fn.Services;
 using VALRELIO.Auth.Biz.Fn.Entities;
 using VALRELIO.Runtime.Common;
 using VALRELIO.Runtime.Common.Context;
-using VALRELIO.Runtime.Collection.SingleObject;
 
 namespace VALRELIO.Workflow.Orgs.Valrelio
 {
@@ -315,6 +307,12 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
         {
             String org_ = StringUtils.GetFileDir3(org, "D", "P");
             return GetTreeService("org").GetRelationOrgObject(org_,relation);
+        }
+
+        public List<OrgObject> GetPersonRelationOrgUnit(String person, String relation)
+        {
+            List<OrgObject> orgs = GetPersonOwnerOrg(person);
+            return GetOrgRelationOrgUnit(orgs[0].FullID, relation);
         }
 
         public List<OrgObject> GetLeaderDeptList(String id)

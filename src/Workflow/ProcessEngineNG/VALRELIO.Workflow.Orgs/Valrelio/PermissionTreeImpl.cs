@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using VALRELIO.Org.Services;
 using VALRELIO.Org.Entities;
-using VALRELIO.Auth.Biz.Services;
 using VALRELIO.Auth.Biz.Fn.Services;
 using VALRELIO.Runtime.Biz.Service;
 using VALRELIO.Auth.Biz.Fn.Entities;

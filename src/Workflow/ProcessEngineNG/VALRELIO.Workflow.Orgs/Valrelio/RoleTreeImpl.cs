@@ -4,7 +4,6 @@ using VALRELIO.Org.Services;
 using VALRELIO.Org.Entities;
 using VALRELIO.Workflow.Common;
 using VALRELIO.Runtime.Biz.Service;
-using VALRELIO.Runtime.DataObject.Entity;
 
 using VALRELIO.Runtime.Common;
 
