@@ -57,6 +57,7 @@ namespace VALRELIO.Workflow.Orgs.Tests
                 new OrgUnit { Id = 2, Name = "R&D", FullId = "1/2", FullName = "HQ/R&D", ObjType = 0, SubType = "0" },
                 new OrgUnit { Id = 11, Name = "Bob", FullId = "1/2/3", FullName = "HQ/R&D/Lab", ObjType = 1 },
                 new OrgUnit { Id = 3, Name = "Reviewer", FullId = "3", FullName = "Reviewer", ObjType = 2 },
+                new OrgUnit { Id = 12, Name = "Carol", FullId = "1", FullName = "HQ", ObjType = 1 },
             };
         }
 
@@ -126,7 +127,8 @@ namespace VALRELIO.Workflow.Orgs.Tests
             Assert.Empty(_service.GetOrgUnitByOwner("1.D/2.D/3.D", "1.PG", "pos"));
             Assert.Equal(new[] { "1.D/2.D/10.S", "1.D/12.S" }, FullIDs(_service.GetOrgUnitByOwner("", "3.R", "role")));
             Assert.Equal(new[] { "1.D/2.D/10.S" }, FullIDs(_service.GetOrgUnitByOwner("1.D/2.D/10.S", "1.RG", "role")));
-            Assert.Equal(new[] { "1.D/2.D", "1.D/2.D/3.D/11.S", "3.R" }, FullIDs(_service.GetOrgUnitByOwner("", "wf.start", "pms")));
+            Assert.Equal(new[] { "1.D/2.D", "1.D/2.D/3.D/11.S", "3.R", "1.D/12.S" }, FullIDs(_service.GetOrgUnitByOwner("", "wf.start", "pms")));
+            Assert.Equal(new[] { "1.D/2.D", "1.D/2.D/3.D/11.S", "3.R" }, FullIDs(_service.GetOrgUnitByOwner("1.D/2.D", "wf.start", "pms")));
             Assert.Equal(new[] { "1.D/2.D/3.D/11.S", "3.R" }, FullIDs(_service.GetOrgUnitByOwner("1.D/2.D/3.D", "wf.start", "pms")));
         }
 

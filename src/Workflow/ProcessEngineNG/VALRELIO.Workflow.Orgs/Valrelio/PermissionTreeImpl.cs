@@ -44,7 +44,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
                         continue;
                     if (item.ObjectKind != OrgObjectKind.Role && 
                         item.ObjectKind != OrgObjectKind.RoleGroup &&
-                        !item.FullID.Contains(ids))
+                        !item.FullID.Split('/').Contains(ids + ".D"))
                         list.Remove(item);
 
                 }
