@@ -157,7 +157,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             Dept dept = depService.GetDeptByDeptId(long.Parse(deptId));
             if (dept == null)
             {
-                throw new VALRELIOOrgException("000009$NOT_FOUND_ORG", org);
+                throw new VALRELIOOrgException(OrgErrorCode.NOT_FOUND_ORG, org);
             }
             return DeptsToOrgObjectList3(dept);
         }
@@ -170,7 +170,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             Dept dept = depService.GetDeptByDeptId(long.Parse(deptId));
             if (dept == null)
             {
-                throw new VALRELIOOrgException("000009$NOT_FOUND_ORG", org);
+                throw new VALRELIOOrgException(OrgErrorCode.NOT_FOUND_ORG, org);
             }
             return DeptsToOrgObjectList3(dept);
         }
@@ -196,7 +196,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             }
             else
             {
-                throw new VALRELIOOrgException("000001$UNKNOW_VALUE_KIND", org, value, valueKind);
+                throw new VALRELIOOrgException(OrgErrorCode.UNKNOW_VALUE_KIND, org, value, valueKind);
             }
         }
 
@@ -233,7 +233,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             User user = userService.GetEntity(long.Parse(userId));
             if (user == null)
             {
-                throw new VALRELIOOrgException("000006$NOT_FOUND_PERSON", person);
+                throw new VALRELIOOrgException(OrgErrorCode.NOT_FOUND_PERSON, person);
             }
             return DeptsToOrgObjectList3(user.Dept);
         }
@@ -245,7 +245,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             User user = userService.GetEntity(long.Parse(userId));
             if (user == null)
             {
-                throw new VALRELIOOrgException("000006$NOT_FOUND_PERSON", person);
+                throw new VALRELIOOrgException(OrgErrorCode.NOT_FOUND_PERSON, person);
             }
             return DeptsToOrgObjectList3(user.Dept);
         }
@@ -286,7 +286,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             QueryUser user = userRelService.GetQueryUserByUserIdAndDepId(long.Parse(deptId),long.Parse(userId));
             if (user == null)
             {
-                throw new VALRELIOOrgException("000006$NOT_FOUND_PERSON", org,person);
+                throw new VALRELIOOrgException(OrgErrorCode.NOT_FOUND_PERSON, org,person);
             }
             return QUsersToOrgObjectList3(user);
         }
@@ -362,7 +362,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             }
             if (parent == null)
             {
-                throw new VALRELIOOrgException("000002$NOT_FOUND_PARENT_IN_LEAVE", org, level);
+                throw new VALRELIOOrgException(OrgErrorCode.NOT_FOUND_PARENT_IN_LEAVE, org, level);
             }
             return DeptsToOrgObjectList3(parent);
         }
@@ -402,7 +402,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             }
             if (parent == null)
             {
-                throw new VALRELIOOrgException("000003$NOT_FOUND_PARENT_IN_KIND", org, kind);
+                throw new VALRELIOOrgException(OrgErrorCode.NOT_FOUND_PARENT_IN_KIND, org, kind);
             }
             return DeptsToOrgObjectList3(parent);
         }

@@ -88,7 +88,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
                 return OrgServiceImpl.QUsersToOrgObjectList2(Users);
             }
             else
-                throw new VALRELIOOrgException("000004$UNKNOW_RELATION_KIND",
+                throw new VALRELIOOrgException(OrgErrorCode.UNKNOW_RELATION_KIND,
                                new object[] { ids, relation });
         }
 
