@@ -120,10 +120,10 @@ namespace VALRELIO.Workflow.Orgs
         {
             //如果已经有当前用户的岗位了，那么直接使用这个就够了,否则只能用用户ID去查
             var service = OrgServiceFactory.GetOrgService();
-            if (!VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext.Contains("OrgContext") ||
-                VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext["OrgContext"] == null)
+            if (!DataContextManager.SessionContext.Contains("OrgContext") ||
+                DataContextManager.SessionContext["OrgContext"] == null)
             {
-                List<OrgObject> list = service.GetPersonByID(VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext.UserID, false);
+                List<OrgObject> list = service.GetPersonByID(DataContextManager.SessionContext.UserID, false);
                 return list;
             }
             else
@@ -140,10 +140,10 @@ namespace VALRELIO.Workflow.Orgs
         {
             //如果已经有当前用户的岗位了，那么直接使用这个就够了,否则只能用用户ID去查
             var service = OrgServiceFactory.GetOrgService();
-            if (!VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext.Contains("OrgContext") ||
-                VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext["OrgContext"] == null)
+            if (!DataContextManager.SessionContext.Contains("OrgContext") ||
+                DataContextManager.SessionContext["OrgContext"] == null)
             {
-                List<OrgObject> list = service.GetPersonByID(VALRELIO.Runtime.Common.Context.DataContextManager.SessionContext.UserID, true);
+                List<OrgObject> list = service.GetPersonByID(DataContextManager.SessionContext.UserID, true);
                 return list;
             }
             else
@@ -154,10 +154,10 @@ namespace VALRELIO.Workflow.Orgs
 
         public static void GetUserContext(Dictionary<string, object> context)
         {
-            string[] names = VALRELIO.Runtime.Common.Context.DataContextManager.RequestContext.GetDataNames();
+            string[] names = DataContextManager.RequestContext.GetDataNames();
             for (int i = 0; i < names.Length; i++ )
-                context.Add(names[i], VALRELIO.Runtime.Common.Context.DataContextManager.RequestContext.GetValue(names[i]));
-            context.Add("langID", VALRELIO.Runtime.Common.Context.DataContextManager.RequestContext.ClientLangID);
+                context.Add(names[i], DataContextManager.RequestContext.GetValue(names[i]));
+            context.Add("langID", DataContextManager.RequestContext.ClientLangID);
             context.Add("lang", DataContextManager.RequestContext.ClientCulture.Name);
             context.Add("lang2", DataContextManager.RequestContext.ClientCulture.Name.Replace('-', '_'));
             List<OrgObject> users = GetCurrentMainUsers();

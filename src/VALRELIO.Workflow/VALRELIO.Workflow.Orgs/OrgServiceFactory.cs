@@ -11,7 +11,7 @@ namespace VALRELIO.Workflow.Orgs
     {
         public static IOrgService GetOrgService(string name = "")
         {
-            return new VALRELIO.Workflow.Orgs.Valrelio.OrgServiceImpl();
+            return new OrgServiceImpl();
         }
     }
 }

@@ -38,7 +38,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             list.Add(DoGetLeader());
 
             IOrgAPIService iOrgObjectService = ServiceFactory.GetService<IOrgAPIService>();
-            VALRELIO.Org.Entities.InChargeType[] posts = iOrgObjectService.GetInChargeTypes();
+            InChargeType[] posts = iOrgObjectService.GetInChargeTypes();
 
             OrgServiceImpl.ChargeTypesToOrgObjectList(posts, list);
 

@@ -649,7 +649,6 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
 
         public static List<OrgObject> UsersToOrgObjectList3(params User[] users)
         {
-            List<OrgObject> objs = new List<OrgObject>();
             return UsersToOrgObjectList2(users);
         }
 

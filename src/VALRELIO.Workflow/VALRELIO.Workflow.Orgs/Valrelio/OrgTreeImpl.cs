@@ -32,7 +32,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             if (string.IsNullOrEmpty(id))
             {
                 iDeptService = ServiceFactory.GetService<IDeptService>();
-                depts = iDeptService.GetDeptsByNodeLevel(0, true, (string)null);
+                depts = iDeptService.GetDeptsByNodeLevel(0, true, null);
                 OrgServiceImpl.DeptsToOrgObjectList(depts, list); 
             }
             else
@@ -89,7 +89,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             }
             else
                 throw new VALRELIOOrgException(OrgErrorCode.UNKNOW_RELATION_KIND,
-                               new object[] { ids, relation });
+                               ids, relation);
         }
 
         public List<OrgObject> GetOrgUnitByOwner(string inOrg, string owners)
@@ -102,9 +102,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             IDeptService iDeptService = ServiceFactory.GetService<IDeptService>();
             string fileNameOnly = StringUtils.GetFileNameOnly(id);
             Dept dept = iDeptService.GetEntity(long.Parse(fileNameOnly));
-            Dept[] depts = new Dept[1];
-            depts[0] = dept;
-            return OrgServiceImpl.DeptsToOrgObjectList3(depts);
+            return OrgServiceImpl.DeptsToOrgObjectList3(dept);
         }
 
         public List<OrgObject> GetPersonOwner(string person)
@@ -112,9 +110,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             string fileNameOnly = StringUtils.GetFileNameOnly(person);
             IUserService iUserService = ServiceFactory.GetService<IUserService>();
             User user = iUserService.GetEntity(long.Parse(fileNameOnly));
-            Dept[] depts = new Dept[1];
-            depts[0] = user.Dept;
-            return OrgServiceImpl.DeptsToOrgObjectList3(depts);
+            return OrgServiceImpl.DeptsToOrgObjectList3(user.Dept);
         }
 
         public OrgObject Kind

@@ -63,7 +63,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             OrgServiceImpl.RoleGroupsToOrgObjectList(groups, list);
 
             IRoleService iRoleService = ServiceFactory.GetService<IRoleService>();
-            Role[] roles = ServiceFactory.GetService<IRoleService>().GetRolesByStr(filter);
+            Role[] roles = iRoleService.GetRolesByStr(filter);
 
             OrgServiceImpl.RolesToOrgObjectList(roles, list);
 
