@@ -37,10 +37,10 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             List<OrgObject> list = new List<OrgObject>();
             list.Add(DoGetLeader());
 
-            IOrgAPIService iOrgObjectService = ServiceFactory.GetService<IOrgAPIService>();
-            InChargeType[] posts = iOrgObjectService.GetInChargeTypes();
+            IOrgAPIService iOrgAPIService = ServiceFactory.GetService<IOrgAPIService>();
+            InChargeType[] types = iOrgAPIService.GetInChargeTypes();
 
-            OrgServiceImpl.ChargeTypesToOrgObjectList(posts, list);
+            OrgServiceImpl.ChargeTypesToOrgObjectList(types, list);
 
             return list;
         }
@@ -75,8 +75,8 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             }
             else
             {
-                IOrgAPIService iOrgObjectService = ServiceFactory.GetService<IOrgAPIService>();
-                UserInChargeQuery[] queries = iOrgObjectService.GetUserChargeListByDeptId(long.Parse(deptId), long.Parse(owners));
+                IOrgAPIService iOrgAPIService = ServiceFactory.GetService<IOrgAPIService>();
+                UserInChargeQuery[] queries = iOrgAPIService.GetUserChargeListByDeptId(long.Parse(deptId), long.Parse(owners));
                 //需要变换一下部门ID
                 IUserService iUserService = ServiceFactory.GetService<IUserService>();
                 for (int i = 0; i < queries.Length; i++)

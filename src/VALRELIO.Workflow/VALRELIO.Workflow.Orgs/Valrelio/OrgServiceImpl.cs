@@ -30,8 +30,8 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             _services.Add(pos.Kind.Kind, pos);
             ITreeService role = new RoleTreeImpl();
             _services.Add(role.Kind.Kind, role);
-            ITreeService leadder = new LeaderTreeImpl();
-            _services.Add(leadder.Kind.Kind, leadder);
+            ITreeService leader = new LeaderTreeImpl();
+            _services.Add(leader.Kind.Kind, leader);
             ITreeService permission = new PermissionTreeImpl();
             _services.Add(permission.Kind.Kind, permission);
         }

@@ -42,8 +42,8 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
                 depts = iDeptService.GetChildDepts(long.Parse(ids), true, true, false);
                 OrgServiceImpl.DeptsToOrgObjectList(depts, list);
                 IUserRelService iService = ServiceFactory.GetService<IUserRelService>();
-                QueryUser[] Users = iService.GetUserRelsByDeptId(long.Parse(ids));
-                OrgServiceImpl.QUsersToOrgObjectList(Users, list);
+                QueryUser[] users = iService.GetUserRelsByDeptId(long.Parse(ids));
+                OrgServiceImpl.QUsersToOrgObjectList(users, list);
             }
             return list;
         }
@@ -56,8 +56,8 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             OrgServiceImpl.QueryDeptsToOrgObjectList(depts,list);
 
             IUserRelService iService = ServiceFactory.GetService<IUserRelService>();
-            QueryUser[] Users = iService.GetQueryUsersByStr(filter,false);
-            OrgServiceImpl.QUsersToOrgObjectList(Users, list);
+            QueryUser[] users = iService.GetQueryUsersByStr(filter,false);
+            OrgServiceImpl.QUsersToOrgObjectList(users, list);
 
             if (range == null)
                 return list;
@@ -84,8 +84,8 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             {
                 IUserRelService iService = ServiceFactory.GetService<IUserRelService>();
                 string fileNameOnly = StringUtils.GetFileNameOnly(ids);
-                QueryUser[] Users = iService.GetDeptLeadersByDeptId(long.Parse(fileNameOnly));
-                return OrgServiceImpl.QUsersToOrgObjectList2(Users);
+                QueryUser[] users = iService.GetDeptLeadersByDeptId(long.Parse(fileNameOnly));
+                return OrgServiceImpl.QUsersToOrgObjectList2(users);
             }
             else
                 throw new VALRELIOOrgException(OrgErrorCode.UNKNOW_RELATION_KIND,

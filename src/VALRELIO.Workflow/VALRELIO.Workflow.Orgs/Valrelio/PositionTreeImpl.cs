@@ -99,9 +99,9 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             string posId = StringUtils.GetFileNameOnly(id);
             long postTypeId = long.Parse(posId);
             IOrgObjectService iOrgObjectService = ServiceFactory.GetService<IOrgObjectService>();
-            PostType posts = iOrgObjectService.GetPostById(postTypeId);
+            PostType post = iOrgObjectService.GetPostById(postTypeId);
             List<OrgObject> list = new List<OrgObject>();
-            OrgServiceImpl.PostTypesToOrgObjectList2(list, posts);
+            OrgServiceImpl.PostTypesToOrgObjectList2(list, post);
             return list;
         }
 

@@ -147,7 +147,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             return role;
         }
 
-        private List<OrgObject> DoGetRole2(string id)
+        private List<OrgObject> DoGetRoleList(string id)
         {
             List<OrgObject> list = new List<OrgObject>();
             Role role = DoGetRole(id);
@@ -161,18 +161,18 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
         {
             IRoleGroupService iRoleGroupService = ServiceFactory.GetService<IRoleGroupService>();
             string fileNameOnly = StringUtils.GetFileNameOnly(id);
-            long roleId = long.Parse(fileNameOnly);
-            RoleGroup role = iRoleGroupService.GetEntity(roleId);
-            return role;
+            long groupId = long.Parse(fileNameOnly);
+            RoleGroup group = iRoleGroupService.GetEntity(groupId);
+            return group;
         }
 
-        private List<OrgObject> DoGetRoleGroup2(string id)
+        private List<OrgObject> DoGetRoleGroupList(string id)
         {
             List<OrgObject> list = new List<OrgObject>();
-            RoleGroup role = DoGetRoleGroup(id);
-            if (role == null)
+            RoleGroup group = DoGetRoleGroup(id);
+            if (group == null)
                 return list;
-            OrgServiceImpl.RoleGroupsToOrgObjectList2(list, role);
+            OrgServiceImpl.RoleGroupsToOrgObjectList2(list, group);
             return list;
         }
 
@@ -182,11 +182,11 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             string fileNameOnly = StringUtils.GetFileNameOnly(id);
 
             if (string.IsNullOrEmpty(part))
-                return DoGetRole2(fileNameOnly);
+                return DoGetRoleList(fileNameOnly);
             else if (part.ToLower().Equals("rg"))
-                return DoGetRoleGroup2(fileNameOnly);
+                return DoGetRoleGroupList(fileNameOnly);
             else
-                return DoGetRole2(fileNameOnly);
+                return DoGetRoleList(fileNameOnly);
         }
 
         public List<OrgObject> GetPersonOwner(string person)
