@@ -27,15 +27,10 @@ namespace VALRELIO.Workflow.Common
             return dot < 0 ? "" : name.Substring(dot + 1);
         }
 
-        public static string GetFileSuffix2(string path)
-        {
-            return GetFileSuffix(path);
-        }
-
         /// <summary>
         /// 去掉最后一段：1.D/2.D/10.S => 1.D/2.D
         /// </summary>
-        public static string GetFileDir2(string path)
+        public static string GetFileDir(string path)
         {
             if (string.IsNullOrEmpty(path))
                 return "";
@@ -46,7 +41,7 @@ namespace VALRELIO.Workflow.Common
         /// <summary>
         /// 截到最后一个后缀属于 kinds 的段：1.D/2.D/10.S (D,P) => 1.D/2.D
         /// </summary>
-        public static string GetFileDir3(string path, params string[] kinds)
+        public static string GetFileDirOfKind(string path, params string[] kinds)
         {
             string dir = path ?? "";
             while (dir.Length > 0)
@@ -54,7 +49,7 @@ namespace VALRELIO.Workflow.Common
                 string suffix = GetFileSuffix(dir);
                 if (Array.Exists(kinds, k => k.Equals(suffix, StringComparison.OrdinalIgnoreCase)))
                     return dir;
-                dir = GetFileDir2(dir);
+                dir = GetFileDir(dir);
             }
             return "";
         }

@@ -93,14 +93,14 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             List<OrgObject> list = DoGetOrgUnitByOwner(inOrg, owners);
             if (list.Count == 0)
             {
-                string tempExtractDeptIds = StringUtils.GetFileDir2(inOrg);
+                string tempExtractDeptIds = StringUtils.GetFileDir(inOrg);
                 while (tempExtractDeptIds != null && !tempExtractDeptIds.Equals(""))
                 {
 
                     list = DoGetOrgUnitByOwner(tempExtractDeptIds, owners);
                     if (list.Count > 0) break;
                     else
-                        tempExtractDeptIds = StringUtils.GetFileDir2(tempExtractDeptIds);
+                        tempExtractDeptIds = StringUtils.GetFileDir(tempExtractDeptIds);
                 }
             }
             return list;

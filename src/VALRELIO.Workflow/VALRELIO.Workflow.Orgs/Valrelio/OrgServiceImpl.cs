@@ -134,7 +134,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
 
         public List<OrgObject> GetOrgUnitByOwner(String inOrg, String owners, String treeKind)
         {
-            String inOrg_ = StringUtils.GetFileDir3(inOrg, "D", "P");
+            String inOrg_ = StringUtils.GetFileDirOfKind(inOrg, "D", "P");
             return GetTreeService(treeKind).GetOrgUnitByOwner(inOrg_, owners);
         }
 
@@ -150,7 +150,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
 
         public List<OrgObject> GetOrgByID(String org)
         {
-            String org_ = StringUtils.GetFileDir3(org, "D", "P");
+            String org_ = StringUtils.GetFileDirOfKind(org, "D", "P");
             String deptId = StringUtils.GetFileNameOnly(org_);
 
             IDeptService depService = ServiceFactory.GetService<IDeptService>();
@@ -177,7 +177,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
 
         public List<OrgObject> GetOrgParent(String org, String value, String valueKind)
         {
-            String org_ = StringUtils.GetFileDir3(org, "D");
+            String org_ = StringUtils.GetFileDirOfKind(org, "D");
             if (valueKind.Equals("level"))
             {
                 return GetParentOrgByLeave(org_, value);
@@ -278,7 +278,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
 
         public List<OrgObject> GetPersonInOrg(String org,String person)
         {
-            String org_ = StringUtils.GetFileDir3(org, "D", "P");
+            String org_ = StringUtils.GetFileDirOfKind(org, "D", "P");
             String deptId = StringUtils.GetFileNameOnly(org_);
             String userId = StringUtils.GetFileNameOnly(person);
 
@@ -293,7 +293,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
 
         public List<OrgObject> GetPersonByOrg(string org, bool include)
         {
-            String org_ = StringUtils.GetFileDir3(org, "D", "P");
+            String org_ = StringUtils.GetFileDirOfKind(org, "D", "P");
             String deptId = StringUtils.GetFileNameOnly(org_);
 
             IUserRelService userRelService = ServiceFactory.GetService<IUserRelService>();
@@ -305,7 +305,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
 
         public List<OrgObject> GetOrgRelationOrgUnit(String org, String relation)
         {
-            String org_ = StringUtils.GetFileDir3(org, "D", "P");
+            String org_ = StringUtils.GetFileDirOfKind(org, "D", "P");
             return GetTreeService("org").GetRelationOrgObject(org_,relation);
         }
 

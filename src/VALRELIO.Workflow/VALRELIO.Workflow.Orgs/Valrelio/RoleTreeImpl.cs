@@ -38,7 +38,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
             else
             {
                 string fileNameOnly = StringUtils.GetFileNameOnly(id);
-                string part = StringUtils.GetFileSuffix2(id);
+                string part = StringUtils.GetFileSuffix(id);
                 if (string.IsNullOrEmpty(part) || part.ToLower().Equals("rg"))
                 {
                     iRoleGroupService = ServiceFactory.GetService<IRoleGroupService>();
@@ -93,7 +93,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
 
         public List<OrgObject> GetOrgUnitByOwner(string inOrg, string owners)
         {
-            string sGroup = StringUtils.GetFileSuffix2(owners);
+            string sGroup = StringUtils.GetFileSuffix(owners);
             string fileNameOnly = StringUtils.GetFileNameOnly(owners);
             long ownerId = long.Parse(fileNameOnly);
             bool isRoleGroup;
@@ -178,7 +178,7 @@ namespace VALRELIO.Workflow.Orgs.Valrelio
 
         public List<OrgObject> GetOrgObjectByID(string id)
         {
-            string part = StringUtils.GetFileSuffix2(id);
+            string part = StringUtils.GetFileSuffix(id);
             string fileNameOnly = StringUtils.GetFileNameOnly(id);
 
             if (string.IsNullOrEmpty(part))
